@@ -1,0 +1,20 @@
+namespace NordaLin.Model
+{
+    using Briririx.DevControl.Common.Network;
+
+    /// <summary>
+    /// Parses replies in the device-server format rather than the central-server one.
+    /// </summary>
+    internal class DevSdcClient : SdcClient
+    {
+        public DevSdcClient(ITcpClientHigh tcp, ISdcMsgReader msgReader, Settings ss)
+            : base(tcp, msgReader, ss)
+        {
+        }
+
+        protected override ServerResponse GetResponse(byte[] body)
+        {
+            return MessageBin.GetDevServerResponse(body);
+        }
+    }
+}
