@@ -108,7 +108,7 @@ namespace NordaLin.Model
                 // finally block in ConnectToServerAsync.
                 await _exchangeLoop.Run(_sdcClient, cancel);
             }
-            else if (rsp.Status == CntServerStatus.BadPassword)
+            else if (rsp.Status == CntResponseStatus.AuthFailed)
             {
                 SetStatus($"Авторизация неуспешна: неверный пароль", StatusLevel.Warn);
             }
@@ -119,8 +119,8 @@ namespace NordaLin.Model
         }
 
         /// <summary>
-        /// Only Connected or Disconnected can move to Disconnecting; a Stop during Connecting is
-        /// ignored and does not cancel the pending connect.
+        /// Only Connecting or Connected can move to Disconnecting, cancelling the pending connect or
+        /// the session; in any other state Stop does nothing.
         /// </summary>
         public void Stop()
         {
@@ -132,7 +132,7 @@ namespace NordaLin.Model
                 // State is read and changed under the lock so that two concurrent Stop calls raise
                 // StateChanged only once.
                 var prevState = newState = _state;
-                if (prevState == ConsoleConnectorState.Disconnected ||
+                if (prevState == ConsoleConnectorState.Connecting ||
                     prevState == ConsoleConnectorState.Connected)
                 {
                     Log.Debug("Disconnecting from device: cancel connection");

@@ -122,7 +122,7 @@ namespace NordaLin.Model
 
                 await _exchangeLoops.Run(vncClient, _sdcClient, cancel);
             }
-            else if (rsp.Status == CntServerStatus.BadPassword)
+            else if (rsp.Status == CntResponseStatus.AuthFailed)
             {
                 SetStatus($"Авторизация неуспешна: неверный пароль", StatusLevel.Warn);
             }

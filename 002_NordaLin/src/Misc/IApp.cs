@@ -1,0 +1,5 @@
+namespace NordaLin.Misc {
+internal interface IApp {
+	void SaveAppSettings();
+}
+}

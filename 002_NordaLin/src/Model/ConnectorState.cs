@@ -1,0 +1,15 @@
+namespace NordaLin.Model {
+internal enum ConsoleConnectorState {
+	Disconnected,
+	Connecting,
+	Connected,
+	Disconnecting
+}
+
+internal enum VncConnectorState {
+	Disconnected,
+	Connecting,
+	Connected,
+	Disconnecting
+}
+}

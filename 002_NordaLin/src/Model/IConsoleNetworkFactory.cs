@@ -1,0 +1,5 @@
+namespace NordaLin.Model {
+internal interface IConsoleNetworkFactory {
+	ISdcClient CreateSdcClient();
+}
+}

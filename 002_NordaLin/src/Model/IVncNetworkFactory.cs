@@ -1,0 +1,6 @@
+namespace NordaLin.Model {
+internal interface IVncNetworkFactory {
+	ISdcClient CreateSdcClient();
+	IVncProxy CreateVncProxy();
+}
+}

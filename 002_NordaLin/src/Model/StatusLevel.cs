@@ -1,0 +1,9 @@
+namespace NordaLin.Model {
+internal enum StatusLevel {
+	Trace,
+	Info,
+	Warn,
+	Error,
+	Success
+}
+}

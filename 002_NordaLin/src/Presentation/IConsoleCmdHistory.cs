@@ -1,0 +1,10 @@
+using System.Collections.ObjectModel;
+
+namespace NordaLin.Presentation
+{
+    public interface IConsoleCmdHistory
+    {
+        ObservableCollection<string> Items { get; }
+        void Add(string cmdText);
+    }
+}

@@ -1,0 +1,9 @@
+namespace NordaLin.Presentation
+{
+    public interface IView
+    {
+        void Show();
+        bool ShowDialog();
+        void Close();
+    }
+}
