@@ -1,7 +1,8 @@
 // Stand-in for the remote-control server and the device behind it, which can't be had here. It
 // listens on loopback, checks each connection's AuthInfo, then plays the device: the VNC port sends
 // back every byte it receives, the console port runs each command with the system shell.
-// Start: SdcServer.exe [vncPort consolePort devNum devPass]; missing ports are AppSettings' defaults.
+// Start: SdcServer.exe [vncPort consolePort devNum devPass]; a missing port is AppSettings' default,
+// a missing serial number or password DefaultDevNum or DefaultDevPass.
 using System;
 using System.Diagnostics;
 using System.IO;
