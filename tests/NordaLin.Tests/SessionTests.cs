@@ -79,6 +79,8 @@ namespace NordaLin.Tests
             var connector = CreateConsoleConnector(loop);
             var responses = new BlockingCollection<ConsoleCmdResponse>();
             connector.CmdResponseReceived += responses.Add;
+            var states = new BlockingCollection<ConsoleConnectorState>();
+            connector.StateChanged += states.Add;
 
             var run = connector.ConnectToServerAsync();
             Assert.True(await awaiting.WaitAsync(Wait));
@@ -96,6 +98,7 @@ namespace NordaLin.Tests
             connector.Stop();
             await WithinWait(run.ContinueWith(t => t));
             Assert.Equal(ConsoleConnectorState.Disconnected, connector.State);
+            Assert.Equal(ConsoleConnectorState.Disconnected, states.ToArray()[states.Count - 1]);
             dir.Delete();
         }
 

@@ -138,13 +138,18 @@ namespace NordaLin.Model
                     Log.Debug("Disconnecting from device: cancel connection");
                     shouldRaiseEvent = true;
                     _state = newState = ConsoleConnectorState.Disconnecting;
-                    _cancelConnection?.Cancel();
                 }
             }
 
             // The event is raised outside the lock so that handlers calling back into State cannot
-            // deadlock or run while the lock is held.
-            if (shouldRaiseEvent) StateChanged?.Invoke(newState);
+            // deadlock or run while the lock is held. Cancelling comes after it, because the
+            // cancellation may end the session on this thread and raise Disconnected, which must
+            // be the last state raised.
+            if (shouldRaiseEvent)
+            {
+                StateChanged?.Invoke(newState);
+                _cancelConnection?.Cancel();
+            }
         }
 
         public void ScheduleCmd(ConsoleCmd cmd)
