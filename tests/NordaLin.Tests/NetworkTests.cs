@@ -34,6 +34,14 @@ namespace NordaLin.Tests
         }
 
         [Fact]
+        public async Task IgnoreCancellationSwallowsOnlyCancellation()
+        {
+            await Task.CompletedTask.IgnoreCancellation();
+            await Task.FromCanceled(new CancellationToken(true)).IgnoreCancellation();
+            await Assert.ThrowsAsync<TimeoutException>(() => Task.FromException(new TimeoutException()).IgnoreCancellation());
+        }
+
+        [Fact]
         public async Task MessageSplitAcrossTwoWritesIsReadWhole()
         {
             var (client, peer) = await ConnectPairAsync();

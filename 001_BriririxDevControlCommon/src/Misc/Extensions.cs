@@ -24,12 +24,12 @@ namespace Briririx.DevControl.Common.Misc
         }
 
         /// <summary>
-        /// Swallows only cancellation. On success or fault the continuation is itself cancelled, so
-        /// the returned task is not the original one.
+        /// Swallows only cancellation: the returned task completes when the original one succeeds or
+        /// is cancelled, and faults with the original exception.
         /// </summary>
         public static Task IgnoreCancellation(this Task task)
         {
-            return task.ContinueWith(t => {}, TaskContinuationOptions.OnlyOnCanceled);
+            return task.ContinueWith(t => { if (t.IsFaulted) t.GetAwaiter().GetResult(); });
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ internal class AppMigration {
 			Log.Debug($"Migration started: {curVer} < {lastVer}");
 			// Each step's version is written right after it runs, so a failure before that write
 			// repeats the step on the next start.
-			for (int ver = 1; ver <= lastVer; ver++) {
+			for (int ver = curVer + 1; ver <= lastVer; ver++) {
 				if (ver == 1)
 					Migrate1();
 				else

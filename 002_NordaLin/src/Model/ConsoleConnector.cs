@@ -67,11 +67,15 @@ namespace NordaLin.Model
             finally
             {
                 // Cleanup runs on success, failure and cancellation alike; the source is cancelled
-                // before disposal so any registration still tied to its token fires first.
-                _cancelConnection?.Cancel();
-                _cancelConnection?.Dispose();
+                // before disposal so any registration still tied to its token fires first. It is
+                // released under the lock that Stop cancels it under, so Stop never sees it disposed.
+                lock (_stateLock)
+                {
+                    _cancelConnection?.Cancel();
+                    _cancelConnection?.Dispose();
+                    _cancelConnection = null;
+                }
                 _sdcClient?.Close();
-                _cancelConnection = null;
                 _sdcClient = null;
                 // Every exit path ends in Disconnected, including a rejected password or a server
                 // error reply, which return normally without throwing.
@@ -144,11 +148,12 @@ namespace NordaLin.Model
             // The event is raised outside the lock so that handlers calling back into State cannot
             // deadlock or run while the lock is held. Cancelling comes after it, because the
             // cancellation may end the session on this thread and raise Disconnected, which must
-            // be the last state raised.
+            // be the last state raised. It runs under the lock, so the cleanup in
+            // ConnectToServerAsync cannot dispose the source meanwhile.
             if (shouldRaiseEvent)
             {
                 StateChanged?.Invoke(newState);
-                _cancelConnection?.Cancel();
+                lock (_stateLock) _cancelConnection?.Cancel();
             }
         }
 

@@ -16,6 +16,7 @@ namespace NordaLin.Model
         private readonly AppSettings _appSettings;
         private readonly IVncExchangeLoops _exchangeLoops;
         private readonly IVncNetworkFactory _networkFactory;
+        private readonly object _cancelLock = new object();
         private CancellationTokenSource _cancelConnection;
         private ISdcClient _sdcClient;
         private IVncProxy _vncProxy;
@@ -69,12 +70,16 @@ namespace NordaLin.Model
             finally
             {
                 // Cleanup order: cancel pending I/O, close the server link, then release the local
-                // port.
-                _cancelConnection?.Cancel();
-                _cancelConnection?.Dispose();
+                // port. The source is released under the lock that Stop cancels it under, so Stop
+                // never sees it disposed.
+                lock (_cancelLock)
+                {
+                    _cancelConnection?.Cancel();
+                    _cancelConnection?.Dispose();
+                    _cancelConnection = null;
+                }
                 _sdcClient?.Close();
                 _vncProxy?.Stop();
-                _cancelConnection = null;
                 _sdcClient = null;
                 _vncProxy = null;
             }
@@ -89,7 +94,7 @@ namespace NordaLin.Model
         public void Stop()
         {
             Log.Debug("Disconnecting from device: cancel connection");
-            _cancelConnection?.Cancel();
+            lock (_cancelLock) _cancelConnection?.Cancel();
         }
 
         private async Task ConnectToServerAsyncCore(CancellationToken cancel)
