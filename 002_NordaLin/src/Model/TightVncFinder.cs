@@ -17,9 +17,9 @@ namespace NordaLin.Model
         {
             try
             {
+                string tightVncServerPath = null;
                 // The view is chosen explicitly so that a 32-bit process on 64-bit Windows reads
                 // the 64-bit registry rather than the redirected one.
-                string tightVncServerPath = null;
                 using (var localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine,
                     Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32))
                 using (var tightVncKey = localKey.OpenSubKey(
@@ -29,9 +29,7 @@ namespace NordaLin.Model
                     {
                         // A missing value makes ToString throw NullReferenceException, which the catch
                         // below turns into an empty result.
-                        using (var componentKey = localKey.OpenSubKey(
-                            @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UserData\S-1-5-18\Components\C9E310E7F59D1834EABDAF5D1B28CAA1"))
-                            tightVncServerPath = componentKey.GetValue("3CE8547B0AA24BD4F84CBF7BC34C9484").ToString();
+                        tightVncServerPath = tightVncKey.GetValue("3CE8547B0AA24BD4F84CBF7BC34C9484").ToString();
                     }
                 }
 
