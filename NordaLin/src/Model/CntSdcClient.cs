@@ -5,8 +5,8 @@ namespace NordaLin.Model
     /// <inheritdoc />
     internal class CntSdcClient : SdcClient
     {
-        public CntSdcClient(ITcpClientHigh tcp, ISdcMsgReader msgReader, Settings ss)
-            : base(tcp, msgReader, ss)
+        public CntSdcClient(ITcpClientHigh tcp, ISdcMsgReader msgReader, Settings settings)
+            : base(tcp, msgReader, settings)
         {
         }
 

@@ -24,11 +24,11 @@ namespace NordaLin.Model
         public ConsoleConnector(
             AppSettings appSettings,
             IConsoleExchangeLoop exchangeLoop,
-            IConsoleNetworkFactory vncNetworkFactory)
+            IConsoleNetworkFactory networkFactory)
         {
             _appSettings = appSettings;
             _exchangeLoop = exchangeLoop;
-            _networkFactory = vncNetworkFactory;
+            _networkFactory = networkFactory;
             // The loop's responses are forwarded through this class's own event, invoked without a
             // null check, so a response that arrives before anyone subscribes to
             // CmdResponseReceived throws inside the loop.

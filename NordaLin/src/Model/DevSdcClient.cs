@@ -7,8 +7,8 @@ namespace NordaLin.Model
     /// </summary>
     internal class DevSdcClient : SdcClient
     {
-        public DevSdcClient(ITcpClientHigh tcp, ISdcMsgReader msgReader, Settings ss)
-            : base(tcp, msgReader, ss)
+        public DevSdcClient(ITcpClientHigh tcp, ISdcMsgReader msgReader, Settings settings)
+            : base(tcp, msgReader, settings)
         {
         }
 

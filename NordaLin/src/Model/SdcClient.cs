@@ -14,12 +14,12 @@ namespace NordaLin.Model
         private readonly Logger Log;
         protected readonly Settings _settings;
 
-        protected SdcClient(ITcpClientHigh tcp, ISdcMsgReader msgReader, Settings ss)
+        protected SdcClient(ITcpClientHigh tcp, ISdcMsgReader msgReader, Settings settings)
             : base(tcp, msgReader)
         {
             // The logger is named after the connection, so each link logs under its own name.
             Log = LogManager.GetLogger(tcp.Name);
-            _settings = ss;
+            _settings = settings;
         }
 
         protected abstract ServerResponse GetResponse(byte[] body);

@@ -68,8 +68,8 @@ namespace NordaLin.Model
             int timeout = _appSettings.VncDataTimeout_secs * 1000;
             while (!cancel.IsCancellationRequested)
             {
-                var dataFromVnc = await from.ReadAllAsync(timeout, cancel);
-                await to.WriteAsync(dataFromVnc, timeout, cancel);
+                var data = await from.ReadAllAsync(timeout, cancel);
+                await to.WriteAsync(data, timeout, cancel);
             }
         }
     }

@@ -59,9 +59,9 @@ namespace NordaLin.Model
             // stopped.
             var tcpClient = await _tcp.AcceptTcpClientAsync();
 
-            var tcpClient2 = new TcpClientHigh(new TcpClientLow("Vnc", tcpClient), _clientSettings);
-            var msgReader = new SdcMsgReader(tcpClient2);
-            var client = new VncClient(tcpClient2, msgReader);
+            var tcpHigh = new TcpClientHigh(new TcpClientLow("Vnc", tcpClient), _clientSettings);
+            var msgReader = new SdcMsgReader(tcpHigh);
+            var client = new VncClient(tcpHigh, msgReader);
 
             return client;
         }

@@ -26,7 +26,7 @@ namespace NordaLin.Presentation
         private int _serverConsolePort;
         private string _serverConsolePortError;
 
-        private int _connectionTimeout_secs;
+        private int _connectionTimeoutSecs;
         private string _connectionTimeoutError;
 
         private int _authInfoTimeoutSecs;
@@ -35,7 +35,7 @@ namespace NordaLin.Presentation
         private int _vncDataTimeoutSecs;
         private string _vncDataTimeoutError;
 
-        private int _сmdDataTimeoutSecs;
+        private int _cmdDataTimeoutSecs;
         private string _cmdDataTimeoutError;
 
         private int _vncClientPort;
@@ -145,8 +145,8 @@ namespace NordaLin.Presentation
 
         public int ConnectionTimeout_secs
         {
-            get => _connectionTimeout_secs; 
-            set => SetProperty( ref _connectionTimeout_secs, value);
+            get => _connectionTimeoutSecs; 
+            set => SetProperty( ref _connectionTimeoutSecs, value);
         }
 
         public string ConnectionTimeoutError
@@ -181,8 +181,8 @@ namespace NordaLin.Presentation
 
         public int CmdDataTimeout_secs
         {
-            get => _сmdDataTimeoutSecs;
-            set => SetProperty( ref _сmdDataTimeoutSecs, value);
+            get => _cmdDataTimeoutSecs;
+            set => SetProperty( ref _cmdDataTimeoutSecs, value);
         }
 
         public string CmdDataTimeoutError
