@@ -114,7 +114,7 @@ namespace NordaLin.Model
             }
             else if (rsp.Status == CntResponseStatus.AuthFailed)
             {
-                SetStatus($"Авторизация неуспешна: неверный пароль", StatusLevel.Warn);
+                SetStatus("Авторизация неуспешна: неверный пароль", StatusLevel.Warn);
             }
             else
             {

@@ -52,7 +52,7 @@ namespace NordaLin.Model
             // Prevents waiting for a reply once cancellation has been requested after the write.
             cancel.ThrowIfCancellationRequested();
 
-            Debug($"Receiving response");
+            Debug("Receiving response");
             var rsp = await ReceiveRspAsync(_settings.AuthInfoTimeout, cancel);
             Debug($"Received response: {rsp}");
 
@@ -61,7 +61,7 @@ namespace NordaLin.Model
 
         public Task WriteConsoleCmdAsync(ConsoleCmd cmd, int timeout, CancellationToken cancel)
         {
-            return Briririx.DevControl.Common.Network.ConsoleSdcClientExtensions.WriteConsoleCmdAsync(this, cmd, timeout, cancel);
+            return ConsoleSdcClientExtensions.WriteConsoleCmdAsync(this, cmd, timeout, cancel);
         }
 
         public Task<ConsoleCmdResponse> ReadConsoleCmdResponseAsync(int timeout, CancellationToken cancel)

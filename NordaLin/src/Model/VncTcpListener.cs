@@ -61,9 +61,7 @@ namespace NordaLin.Model
 
             var tcpHigh = new TcpClientHigh(new TcpClientLow("Vnc", tcpClient), _clientSettings);
             var msgReader = new SdcMsgReader(tcpHigh);
-            var client = new VncClient(tcpHigh, msgReader);
-
-            return client;
+            return new VncClient(tcpHigh, msgReader);
         }
     }
 }

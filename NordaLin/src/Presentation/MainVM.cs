@@ -226,9 +226,9 @@ namespace NordaLin.Presentation
             DevNumError = userInputLen == DevNumLen
                 ? String.Empty
                 :   $"Вы ввели {userInputLen} цифр, а нужно - {DevNumLen}" 
-                    + $".\r\nЗаводской номер можно узнать из настроек удаленного управления на устройстве";
+                    + ".\r\nЗаводской номер можно узнать из настроек удаленного управления на устройстве";
 
-            DevPassError = System.String.IsNullOrEmpty(DevPass) 
+            DevPassError = String.IsNullOrEmpty(DevPass) 
                 ? "Введите пароль устройства: его можно узнать из настроек удаленного управления на устройстве" 
                 : String.Empty;
 
@@ -246,10 +246,9 @@ namespace NordaLin.Presentation
 
         private void ShowSettings()
         {
-            var tightVncFinder = new TightVncFinder();
             // The dialog edits copies of the settings; they are written back only when it is
             // confirmed, so cancelling leaves AppSettings untouched.
-            var vm = new SettingsVM(_params.ViewFactory, tightVncFinder)
+            var vm = new SettingsVM(_params.ViewFactory, new TightVncFinder())
             {
                 ServerHost = AppSettings.ServerHost,
                 ServerVncPort = AppSettings.ServerVncPort,
@@ -368,8 +367,7 @@ namespace NordaLin.Presentation
             
             var len = DevNum.Length;
             var dsc = len < DevNumLen ? "<" : len > DevNumLen ? ">" : "";
-            var info = len == DevNumLen ? "" : $"{len} {dsc} {DevNumLen}";
-            DevNumInfo = info;
+            DevNumInfo = len == DevNumLen ? "" : $"{len} {dsc} {DevNumLen}";
         }
     }
 }

@@ -22,13 +22,13 @@ namespace NordaLin.View
 		/// </summary>
 		public static readonly DependencyProperty ErrorTextProp
 			= DependencyProperty.Register("ErrorText", typeof (string), typeof(LabelWithError),
-							new UIPropertyMetadata(((sender, e) => {
+							new UIPropertyMetadata((sender, e) => {
 								var thiz = (LabelWithError)sender;
 								var errTxt = (string)e.NewValue;
 								thiz.border.Visibility = errTxt.IsNullOrEmpty()
 																? Visibility.Collapsed
 																: Visibility.Visible;
-							})));
+							}));
 
 		public string ErrorText
 		{
@@ -37,7 +37,7 @@ namespace NordaLin.View
 		}
 
 		public static readonly DependencyProperty TextProp
-			= DependencyProperty.Register("Text", typeof(string), typeof(LabelWithError), new PropertyMetadata((string.Empty)));
+			= DependencyProperty.Register("Text", typeof(string), typeof(LabelWithError), new PropertyMetadata(string.Empty));
 
 		public string Text
 		{

@@ -16,7 +16,7 @@ namespace NordaLin.View
 
 	    public NumTextBox()
 		{
-			DataObject.AddPastingHandler(this, new DataObjectPastingEventHandler(OnPasting));
+			DataObject.AddPastingHandler(this, OnPasting);
 			// A null error template hides WPF's default red validation border on this box.
 			Validation.SetErrorTemplate(this, null);
 		}
